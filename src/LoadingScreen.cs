@@ -1,0 +1,56 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class LoadingScreen : MonoBehaviour
+{
+    [SerializeField] private AudioManager AMPrefab;
+    private AsyncOperation ao;
+    private bool AudioReady;
+
+    private void Awake()
+    {
+        // Created first, because CycleThroughAudioClips reads AudioManager.AM straight after.
+        var instance = Instantiate(AMPrefab);
+        instance.name = "AudioManager";
+        Debug.Log("Loading screen waS HERE.");
+        CycleThroughAudioClips();
+    }
+
+    private void Start()
+    {
+    }
+
+    private void Update()
+    {
+    }
+
+    IEnumerator LoadLevelAsync()
+    {
+        // Build index 1.
+        ao = SceneManager.LoadSceneAsync(1);
+
+        while (!ao.isDone && !AudioReady)
+        {
+            yield return null;
+        }
+    }
+
+    public void CycleThroughAudioClips()
+    {
+        var clips = AudioManager.AM.GetComponentsInChildren<AudioSource>();
+        Debug.Log("sources found: " + clips.Length);
+        for (var i = 0; i < clips.Length; i++)
+        {
+            Debug.Log(string.Format("{0} audio clip loaded", clips[i].name));
+            // Loads clip data up front so the first play in the game does not wait on loading.
+            clips[i].clip.LoadAudioData();
+        }
+
+        Debug.Log("clips done loading?");
+        AudioReady = true;
+        StartCoroutine(LoadLevelAsync());
+    }
+}
