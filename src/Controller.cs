@@ -222,6 +222,12 @@ public class Controller : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // The star's shield ends once the run passes the distance recorded when it was collected.
+        if (this.Invulnerable && GameMaster.GM.Distance >= this.InvulnerableDistance)
+        {
+            TurnOffInvincibility();
+        }
+
         if (this.RightKeyPressed)
         {
             bPlayerHasMoved = true;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using DG.Tweening;
-using DataAccess;
+using static DataAccess;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
@@ -339,7 +339,7 @@ public class GameMaster : MonoBehaviour
             if (Distance > 280 && Distance < 300 && currEvent != SpecialEvents.GhostUnlockable && UnlockGhostEvent)
             {
                 currEvent = SpecialEvents.GhostUnlockable;
-                Instantiate(GM.TrailingGhost);
+                Controller.Player.TrailingGameObject = Instantiate(GM.TrailingGhost);
             }
             else if (Distance > 880 && Distance < 900 && currEvent != SpecialEvents.DarkMoon && !UnlockGhostEvent)
             {

@@ -630,6 +630,7 @@ public class MainMenu : MonoBehaviour
 
     public void ShowAdToContinue()
     {
+        Adhelper.AH.ShowAdvert();
     }
 
     bool ValidatePurchase(Product product)

@@ -311,14 +311,14 @@ public class ObstacleSpawner : MonoBehaviour {
     } else if (chance > 0 && chance <= 3) {
 
       GameMaster.Phase Phase = GameMaster.GM.currPhase;
-      // In the Saturday and Bloodmoon phases the exclusive arrays fully replace the uncommon pool.
-      if (Phase == GameMaster.Phase.Saturday || Phase == GameMaster.Phase.Bloodmoon) {
+      // In the Crescent and Bloodmoon phases the exclusive arrays fully replace the uncommon pool.
+      if (Phase == GameMaster.Phase.Crescent || Phase == GameMaster.Phase.Bloodmoon) {
         SpawnExlusive = true;
       }
 
 
       if (SpawnExlusive == true) {
-        if (Phase == GameMaster.Phase.Saturday) {
+        if (Phase == GameMaster.Phase.Crescent) {
           int chancea = Random.Range(0, Phase3Exclusive.Length);
           GameObject coll = Instantiate(Phase3Exclusive[chancea], new Vector3(Xpos, 10.3f, 0), Quaternion.identity);
         } else {
