@@ -162,9 +162,15 @@ public static class Scenes
         Part<Text>("txtVersionInfo", main, menu);
 
         var settings = Panel(menu, "cSettingsMenu");
-        Part<Slider>("MusicSlider", settings, menu).value = 10;
-        Part<Slider>("SFXSlider", settings, menu).value = 10;
-        Part<Toggle>("toggleHaptics", settings, menu).isOn = true;
+        foreach (var field in new[] { "MusicSlider", "SFXSlider" })
+        {
+            var slider = Part<Slider>(field, settings, menu);
+            slider.value = 10;
+            Wire(slider.gameObject, field + ".value", arg => slider.value = float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
+        }
+        var haptics = Part<Toggle>("toggleHaptics", settings, menu);
+        haptics.isOn = true;
+        Wire(haptics.gameObject, "toggleHaptics.isOn", arg => haptics.isOn = bool.Parse(arg));
         MenuButton(menu, settings, null, "DebugRemoveAds");
 
         var pause = Panel(menu, "cPauseMenu");

@@ -226,8 +226,7 @@ public class MenuTests : GameTest
 
     private static void SetSettings(float music, float sfx, bool haptics)
     {
-        ((Slider)Field(MainMenu.Menu, "MusicSlider")).value = music;
-        ((Slider)Field(MainMenu.Menu, "SFXSlider")).value = sfx;
-        ((Toggle)Field(MainMenu.Menu, "toggleHaptics")).isOn = haptics;
+        Do(FormattableString.Invariant($"tap MusicSlider.value {music}"), FormattableString.Invariant($"tap SFXSlider.value {sfx}"),
+            "tap toggleHaptics.isOn " + haptics);
     }
 }
