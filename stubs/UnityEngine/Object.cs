@@ -177,11 +177,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public static GameObject Find(string name)
-        {
-            return Engine.objects.FirstOrDefault(g => Engine.Live(g) && g.name == name);
-        }
     }
 
     public class Component : Object
@@ -252,8 +247,6 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Quaternion rotation { get; set; } = Quaternion.identity;
         public Transform root => parentT == null ? this : parentT.root;
-        public int childCount => children.Count;
-
         public Vector3 position
         {
             get { return parentT == null ? localPosition : parentT.position + localPosition; }
@@ -265,10 +258,6 @@ namespace UnityEngine
             get { return parentT; }
             set { SetParent(value); }
         }
-
-        public Transform GetChild(int index) => children[index];
-
-        public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
 
         public void SetParent(Transform p)
         {

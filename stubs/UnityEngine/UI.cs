@@ -16,8 +16,6 @@ namespace UnityEngine.Events
     {
         internal List<Delegate> calls = new List<Delegate>();
 
-        public void RemoveAllListeners() => calls.Clear();
-
         // Copy for Instantiate: listeners on objects inside the copied hierarchy move to their copies.
         internal UnityEventBase Copy(Dictionary<object, object> map)
         {
