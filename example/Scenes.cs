@@ -239,7 +239,10 @@ public static class Scenes
         MenuButton(menu, review, null, "ReviewNoThanks");
 
         var offer = Panel(menu, "cPurchaseOffer");
-        var buy = MenuButton(menu, offer, null, "BeginPurchase");
+        // The buy button's click both shows the loading page and, through its IAPButton, buys.
+        var buy = Button("btnBuy", offer, "IAPButton.PurchaseProduct", null);
+        buy.GetComponent<Wiring>().Action = arg => buy.onClick.Invoke();
+        buy.onClick.AddListener(menu.BeginPurchase);
         var iap = buy.gameObject.AddComponent<IAPButton>();
         iap.productId = "removeads";
         iap.onPurchaseComplete.AddListener(menu.PurchaseComplete);
@@ -300,7 +303,7 @@ public static class Scenes
 
     /// <summary>
     /// A menu button wired to the MainMenu method of that name; the tap's argument is passed on
-    /// when the method takes one. A button its click event drives (the IAP button) is clicked.
+    /// when the method takes one.
     /// </summary>
     private static Button MenuButton(MainMenu menu, GameObject parent, string field, string handler)
     {
@@ -313,12 +316,6 @@ public static class Scenes
         };
         if (field != null)
             Set(menu, field, button);
-        if (handler == "BeginPurchase")
-        {
-            button.GetComponent<Wiring>().Handler = "IAPButton.PurchaseProduct";
-            button.onClick.AddListener(menu.BeginPurchase);
-            button.GetComponent<Wiring>().Action = arg => button.onClick.Invoke();
-        }
         return button;
     }
 

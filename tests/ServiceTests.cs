@@ -33,14 +33,15 @@ public class ServiceTests : PlayTest
         Assert.Equal(Environment.UserName, Data.Data.AcountName);
 
         Dictionary<string, AttributeValue> item = null;
-        for (var i = 0; i < 50 && (item == null || item.Count == 0); i++)
+        var uploaded = "Stats uploaded for " + Environment.UserName;
+        for (var i = 0; i < 50 && (item == null || item.Count == 0 || !Logged(uploaded)); i++)
         {
             Thread.Sleep(100);
             item = client.GetItemAsync("PlayerStats", key).GetAwaiter().GetResult().Item;
         }
         Assert.Equal(Environment.UserName, item["AcountName"].S);
         Assert.Equal("1", item["GamesPlayed"].N);
-        Assert.True(Logged("Stats uploaded for " + Environment.UserName));
+        Assert.True(Logged(uploaded));
     }
 
     [Fact]
