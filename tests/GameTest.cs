@@ -38,9 +38,10 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>
-    /// Boots into the game scene. A save made first (gamesPlayed above 0) skips the tutorial.
+    /// Boots into the game scene, which takes the loading second. A save made first (gamesPlayed above 0)
+    /// skips the tutorial.
     /// </summary>
-    protected void Boot(int gamesPlayed = 0, Action<DataAccess.PlayerData> save = null)
+    protected void Boot(int gamesPlayed = 0, Action<DataAccess.PlayerData> save = null, float seconds = 1.1f)
     {
         if (gamesPlayed > 0 || save != null)
         {
@@ -52,7 +53,7 @@ public abstract class GameTest : IDisposable
         }
 
         Scenes.Boot();
-        UnityHost.Run(0.1f);
+        UnityHost.Run(seconds);
     }
 
     /// <summary>

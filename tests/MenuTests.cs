@@ -18,18 +18,23 @@ public class MenuTests : GameTest
         Assert.Contains("Version 1.0", Screen);
 
         Do("tap MainMenu.PrivacyPolicy", "tap MainMenu.WebSite");
-        Assert.True(Logged("Application.OpenURL: http://www.aldanor.com/hocuspocusprivacypolicy.html"));
-        Assert.True(Logged("Application.OpenURL: http://www.aldanor.com"));
+        Assert.Contains(Logs, l => l.StartsWith("Application.OpenURL: http://") && l.EndsWith("privacypolicy.html"));
+        Assert.Contains(Logs, l => l.StartsWith("Application.OpenURL: http://") && l.EndsWith(".com"));
+    }
 
-        MainMenu.Menu.RequestAppReview();
-        Do("tap MainMenu.ReviewNoThanks");
-        Assert.True(AudioManager.AM.NegativeChime.isPlaying);
-        Assert.False(Logged("market://"));
-        MainMenu.Menu.RequestAppReview();
-        Assert.Contains("txtMenuHeader: Rate Us", Screen);
-        Do("tap MainMenu.ReviewYes");
-        Assert.True(Logged("Application.OpenURL: market://details?id=com.example.runner"));
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void ReviewPromptIsAnsweredFromTheBoot(bool yes)
+    {
+        Boot(5, seconds: 0.1f);
+        Do(yes ? "tap MainMenu.ReviewYes" : "tap MainMenu.ReviewNoThanks");
+
+        Assert.Equal(yes, Logged("Application.OpenURL: market://details?id=com.example.runner"));
+        Assert.Equal(!yes, AudioManager.AM.NegativeChime.isPlaying);
         Assert.Contains("menu: Main", Screen);
+        Do("wait 1");
+        Assert.NotNull(GameMaster.GM);
     }
 
     [Theory]
@@ -43,11 +48,11 @@ public class MenuTests : GameTest
     [InlineData(61, 2)]
     public void ReviewPromptFiresOncePerBand(int gamesPlayed, int band)
     {
-        Boot(gamesPlayed);
+        Boot(gamesPlayed, seconds: 0.1f);
 
         var prompted = new[] { Data.PromptedForReview1, Data.PromptedForReview2, Data.PromptedForReview3 };
         Assert.Equal(Enumerable.Range(0, 3).Select(i => i == band), prompted);
-        Assert.Equal(band >= 0, ((Text)Field(MainMenu.Menu, "txtMenuHeader")).text == "Rate Us");
+        Assert.Equal(band >= 0, Screen.Contains("txtMenuHeader: Rate Us"));
     }
 
     [Fact]

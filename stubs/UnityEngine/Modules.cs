@@ -13,7 +13,7 @@ namespace UnityEngine.SceneManagement
     {
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestScene(sceneBuildIndex);
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Engine.RequestScene(sceneBuildIndex);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Engine.RequestScene(sceneBuildIndex, 1);
 
         public static Scene GetActiveScene() => new Scene { buildIndex = Engine.activeScene };
     }
