@@ -86,15 +86,16 @@ public static class Host
     }
 
     /// <summary>
-    /// The physics engine reports the player (or the object named by) touching the named object.
+    /// The physics engine reports the player (or the object named by) touching the named object; an
+    /// inactive object touches nothing.
     /// </summary>
     public static bool Touch(string name, string by)
     {
         var target = Find(name);
         var other = by == null ? (Controller.Player == null ? null : Controller.Player.gameObject) : Find(by);
-        if (target == null || other == null)
+        if (target == null || other == null || !other.activeInHierarchy)
         {
-            Console.WriteLine(string.Format("(nothing named {0} to touch)", target == null ? name : by));
+            Console.WriteLine(string.Format("(nothing named {0} to touch)", target == null ? name : by ?? "Player"));
             return false;
         }
 

@@ -27,6 +27,8 @@ public class GameOverTests : PlayTest
         Assert.Equal(25, saved.TopScore);
         Assert.Equal(GM.Distance, saved.BestDistance);
         Assert.Equal(2, saved.GamesPlayed);
+        Assert.False(Host.Touch(WaitFor(Candies + " " + Enemies + " Vines"), null));
+        Assert.False(Logged("NullReferenceException"));
     }
 
     [Fact]
