@@ -34,7 +34,8 @@ public class CharacterSelect : MonoBehaviour
 
     private void OnEnable()
     {
-        // On the first enable this runs before Start, so iMax is still 0 here.
+        // On the first enable this runs before Start, so iMax is set here too.
+        iMax = Characters.Length;
         SwitchPortrait();
     }
 

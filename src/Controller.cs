@@ -120,7 +120,6 @@ public class Controller : MonoBehaviour
         this.Body = this.GetComponent<Rigidbody2D>();
         this.Sprite = this.GetComponent<SpriteRenderer>();
         this.collider = this.GetComponent<PolygonCollider2D>();
-        this.DefaultSpeed = this.MovementSpeedVertical;
         // A stored PlayerSpeed of 0 counts as unset and falls back to 5 units per second.
         if (DataAccess.DA.Data.PlayerSpeed == 0)
         {
@@ -130,6 +129,7 @@ public class Controller : MonoBehaviour
         {
             this.VerticalMovementSpeed = DataAccess.DA.Data.PlayerSpeed;
         }
+        this.DefaultSpeed = this.VerticalMovementSpeed;
 
         if (DataAccess.DA.Data.EnableFairyDust)
         {
@@ -379,6 +379,7 @@ public class Controller : MonoBehaviour
         this.bIsAlive = true;
         this.transform.position = new Vector2(-8.83f, -0.94f);
         this.TargetPos = new Vector2(-5.83f, -0.94f);
+        this.MovePlayer = true;
     }
 
     /// <summary>
@@ -387,10 +388,10 @@ public class Controller : MonoBehaviour
     /// </summary>
     public IEnumerator SpeedBoost()
     {
-        this.MovementSpeedVertical = 6.0f;
+        this.VerticalMovementSpeed = 6.0f;
         this.UISpeedBoost.gameObject.SetActive(true);
         yield return new WaitForSeconds(20);
-        this.MovementSpeedVertical = DefaultSpeed;
+        this.VerticalMovementSpeed = DefaultSpeed;
         this.UISpeedBoost.gameObject.SetActive(false);
     }
 

@@ -329,20 +329,17 @@ public class MainMenu : MonoBehaviour
         newrecord = string.Empty;
         TargetDistance = GameMaster.GM.Distance;
         TargetScore = GameMaster.GM.Score;
-        if (string.IsNullOrEmpty(newrecord))
+        if (TargetDistance > DataAccess.DA.Data.Data.BestDistance || TargetScore > DataAccess.DA.Data.Data.TopScore)
         {
-            if (TargetDistance > DataAccess.DA.Data.Data.BestDistance || TargetScore > DataAccess.DA.Data.Data.TopScore)
+            newrecord = "New Record!\n";
+            NewRecord.gameObject.SetActive(true);
+            if (TargetScore > DataAccess.DA.Data.Data.TopScore)
             {
-                newrecord = "New Record!\n";
-                NewRecord.gameObject.SetActive(true);
-                if (TargetScore > DataAccess.DA.Data.Data.TopScore)
-                {
-                    DataAccess.DA.Data.Data.TopScore = TargetScore;
-                }
-                if (TargetDistance > DataAccess.DA.Data.Data.BestDistance)
-                {
-                    DataAccess.DA.Data.Data.BestDistance = TargetDistance;
-                }
+                DataAccess.DA.Data.Data.TopScore = TargetScore;
+            }
+            if (TargetDistance > DataAccess.DA.Data.Data.BestDistance)
+            {
+                DataAccess.DA.Data.Data.BestDistance = TargetDistance;
             }
         }
         else
@@ -873,9 +870,10 @@ public class MainMenu : MonoBehaviour
                 MMVibrationManager.Haptic(HapticTypes.MediumImpact);
             }
 
-            // Sliders run from 0 to 10; for example, a music value of 7 gives a volume of 0.7.
+            // Sliders run from 0 to 10; for example, a music value of 7 gives a volume of 0.7. The
+            // mixer takes decibels, so the effects level goes in as 20 × log10 of it, and 0 as -80 dB.
             BackgroundMusic.volume = musicvol / 10;
-            AudioManager.AM.Mixer.SetFloat("SFXVolumeControl", soundvol / 10f);
+            AudioManager.AM.Mixer.SetFloat("SFXVolumeControl", soundvol > 0 ? Mathf.Log10(soundvol / 10f) * 20 : -80f);
             DataAccess.DA.SaveLocalData();
         }
         catch (Exception ex)

@@ -439,7 +439,7 @@ public class ObstacleSpawner : MonoBehaviour {
   }
   IEnumerator SpawnMidObjects(float time) {
     yield return new WaitForSeconds(time);
-    int index = obstacles.Length;
+    int index = Random.Range(0, obstacles.Length);
     Vector3 newPos = new Vector3(transform.position.x, -1, 0);
     GameObject newForeground = Instantiate(obstacles[index]);
     newForeground.gameObject.tag = "Obstacle";

@@ -91,14 +91,15 @@ public class MenuTests : GameTest
         Assert.False(saved.VibrationEnabled);
         Assert.Equal(0.7f, ((AudioSource)Field(MainMenu.Menu, "BackgroundMusic")).volume, 3);
         Assert.True(AudioManager.AM.Mixer.GetFloat("SFXVolumeControl", out var sfx));
-        Assert.Equal(0.3f, sfx, 3);
+        Assert.Equal(-10.458f, sfx, 3);
         Assert.False(Logged("Haptic:"));
         Assert.Contains("menu: Main", Screen);
 
         Do("tap MainMenu.ShowSettingsMenu");
-        SetSettings(7, 3, true);
+        SetSettings(7, 0, true);
         Do("tap MainMenu.SaveSettings");
         Assert.True(Saved().VibrationEnabled);
+        Assert.True(AudioManager.AM.Mixer.GetFloat("SFXVolumeControl", out sfx) && sfx == -80f);
         Assert.True(Logged("Haptic: MediumImpact"));
     }
 

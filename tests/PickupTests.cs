@@ -53,11 +53,11 @@ public class PickupTests : PlayTest
     {
         Boot(1);
         Do("touch " + WaitFor("SpeedBoost"));
-        Assert.Equal(6f, Controller.Player.MovementSpeedVertical);
+        Assert.Equal(6f, Controller.Player.VerticalMovementSpeed);
         Assert.True(Controller.Player.UISpeedBoost.gameObject.activeSelf);
 
         Do("wait 20");
-        Assert.Equal(0.1f, Controller.Player.MovementSpeedVertical);
+        Assert.Equal(5f, Controller.Player.VerticalMovementSpeed);
         Assert.False(Controller.Player.UISpeedBoost.gameObject.activeSelf);
     }
 

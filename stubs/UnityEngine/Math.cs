@@ -102,6 +102,7 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int value) => Math.Abs(value);
         public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static float Log10(float f) => (float)Math.Log10(f);
     }
 
     public static class Random
