@@ -47,7 +47,6 @@ public class SocialHelper : MonoBehaviour {
       Social.localUser.Authenticate((bool success) => {
         // An already authenticated user counts as success even if the callback reports false.
         if (success == true || Social.localUser.authenticated == true) {
-          string text = "Username: " + Social.localUser.userName + "\nUser ID: " + Social.localUser.id + "\nIsUnderage: " + Social.localUser.underage;
           Debug.Log(string.Format("GooglePlayGames Authenticated. ID: {0}, Username: {1}", Social.localUser.id, Social.localUser.userName));
 
           Success = true;
@@ -68,7 +67,6 @@ public class SocialHelper : MonoBehaviour {
     try {
       Social.localUser.Authenticate((bool success) => {
         if (success == true || Social.localUser.authenticated == true) {
-          string text = "Username: " + Social.localUser.userName + "\nUser ID: " + Social.localUser.id + "\nIsUnderage: " + Social.localUser.underage;
           Success = true;
           Debug.Log(string.Format("GameCenter Authenticated. ID: {0}, Username: {1}", Social.localUser.id, Social.localUser.userName));
 

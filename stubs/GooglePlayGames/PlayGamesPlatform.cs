@@ -27,7 +27,6 @@ namespace GooglePlayGames.BasicApi
         public bool authenticated { get; private set; }
         public string id { get; private set; }
         public string userName { get; private set; }
-        public bool underage => false;
 
         public void Authenticate(Action<bool> callback)
         {

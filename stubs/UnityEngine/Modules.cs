@@ -44,7 +44,6 @@ namespace UnityEngine.SocialPlatforms
     {
         string id { get; }
         string userName { get; }
-        bool underage { get; }
         bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
@@ -59,7 +58,6 @@ namespace UnityEngine.SocialPlatforms
         public ILocalUser localUser => this;
         public string id => "0";
         public string userName => "Local User";
-        public bool underage => false;
         public bool authenticated => false;
 
         public void Authenticate(Action<bool> callback) => callback(false);
