@@ -189,7 +189,7 @@ public class GameMaster : MonoBehaviour
                 PhaseNumber = "Phase 3";
                 CrescentMoonBackground.gameObject.SetActive(true);
                 IncrementSpeed(0.2f);
-                ObstacleSpawner.Spawner.TimeTemp = 2;
+                ObstacleSpawner.Spawner.EnemySpawnInterval = 2;
                 Camera1.maincam.ToggleFog(false);
                 Camera1.maincam.ToggleFogFilter(true);
                 Camera1.maincam.ToggleRain(false);
@@ -217,7 +217,7 @@ public class GameMaster : MonoBehaviour
                 PhaseNumber = "Phase 5";
                 BloodMoonBackground.gameObject.SetActive(true);
                 IncrementSpeed(0.2f);
-                ObstacleSpawner.Spawner.TimeTemp = 1.8f;
+                ObstacleSpawner.Spawner.EnemySpawnInterval = 1.8f;
 
                 Camera1.maincam.ToggleFog(false);
                 Camera1.maincam.ToggleFogFilter(false);

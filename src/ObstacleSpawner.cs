@@ -66,7 +66,7 @@ public class ObstacleSpawner : MonoBehaviour {
   private float VineSpawnSpeed;
 
   [SerializeField]
-  public float TimeTemp;
+  public float EnemySpawnInterval;
 
 
   public List<NPC> ActiveEnemies;
@@ -169,7 +169,7 @@ public class ObstacleSpawner : MonoBehaviour {
 
     FastMovingContainer = new GameObject();
     FastMovingContainer.gameObject.name = "FastMovingContioner";
-    TimeTemp = 2.2f;
+    EnemySpawnInterval = 2.2f;
 
     MovementSpeed = 4;
     VineSpawnSpeed = 5.5f;
@@ -297,7 +297,6 @@ public class ObstacleSpawner : MonoBehaviour {
   IEnumerator SpawnCollectables(float time) {
     yield return new WaitForSeconds(time);
     int chance = Random.Range(0, 11);
-    int index = 0;
     float Xpos = 9;
     bool SpawnExlusive = false;
     // Spawns behind the player (X -6) when the player is right of centre, otherwise ahead (X 9).
@@ -306,8 +305,8 @@ public class ObstacleSpawner : MonoBehaviour {
     }
 
     if (chance == 0) {
-      int chancea = Random.Range(0, rare.Length);
-      GameObject coll = Instantiate(rare[chancea], new Vector3(Xpos, 10.3f, 0), Quaternion.identity);
+      int index = Random.Range(0, rare.Length);
+      Instantiate(rare[index], new Vector3(Xpos, 10.3f, 0), Quaternion.identity);
     } else if (chance > 0 && chance <= 3) {
 
       GameMaster.Phase Phase = GameMaster.GM.currPhase;
@@ -319,21 +318,21 @@ public class ObstacleSpawner : MonoBehaviour {
 
       if (SpawnExlusive == true) {
         if (Phase == GameMaster.Phase.Crescent) {
-          int chancea = Random.Range(0, Phase3Exclusive.Length);
-          GameObject coll = Instantiate(Phase3Exclusive[chancea], new Vector3(Xpos, 10.3f, 0), Quaternion.identity);
+          int index = Random.Range(0, Phase3Exclusive.Length);
+          Instantiate(Phase3Exclusive[index], new Vector3(Xpos, 10.3f, 0), Quaternion.identity);
         } else {
-          int chancea = Random.Range(0, Phase4Exclusive.Length);
-          GameObject coll = Instantiate(Phase4Exclusive[chancea], new Vector3(Xpos, 10.3f, 0), Quaternion.identity);
+          int index = Random.Range(0, Phase4Exclusive.Length);
+          Instantiate(Phase4Exclusive[index], new Vector3(Xpos, 10.3f, 0), Quaternion.identity);
         }
 
       } else {
 
-        int chancea = Random.Range(0, uncommon.Length);
-        GameObject coll = Instantiate(uncommon[chancea], new Vector3(Xpos, 10.3f, 0), Quaternion.identity);
+        int index = Random.Range(0, uncommon.Length);
+        Instantiate(uncommon[index], new Vector3(Xpos, 10.3f, 0), Quaternion.identity);
       }
     } else {
-      int chancea = Random.Range(0, common.Length);
-      GameObject coll = Instantiate(common[chancea], new Vector3(Xpos, 10.3f, 0), Quaternion.identity);
+      int index = Random.Range(0, common.Length);
+      Instantiate(common[index], new Vector3(Xpos, 10.3f, 0), Quaternion.identity);
     }
 
     // The next collectible comes 15 to 40 seconds later.
@@ -400,8 +399,6 @@ public class ObstacleSpawner : MonoBehaviour {
 
   IEnumerator SpawnRandomObstacle(float time) {
     yield return new WaitForSeconds(time);
-    bool SpawnEnemy = false;
-
     int index = Random.Range(0, Enemies.Length);
     GameObject newObstacle = Instantiate(Enemies[index],
       new Vector3(Enemies[index].transform.position.x + 19.1f, Enemies[index].transform.position.y, 0),
@@ -410,8 +407,8 @@ public class ObstacleSpawner : MonoBehaviour {
 
     newObstacle.transform.parent = Container.transform;
 
-    // The enemy interval is TimeTemp, set to 2.2 seconds in Awake.
-    StartCoroutine(SpawnRandomObstacle(TimeTemp));
+    // The enemy interval is EnemySpawnInterval, set to 2.2 seconds in Awake.
+    StartCoroutine(SpawnRandomObstacle(EnemySpawnInterval));
   }
   /// <summary>
   /// Background goes in the half-speed container and foreground in the ten-times container, which
@@ -440,9 +437,8 @@ public class ObstacleSpawner : MonoBehaviour {
   IEnumerator SpawnMidObjects(float time) {
     yield return new WaitForSeconds(time);
     int index = Random.Range(0, obstacles.Length);
-    Vector3 newPos = new Vector3(transform.position.x, -1, 0);
-    GameObject newForeground = Instantiate(obstacles[index]);
-    newForeground.gameObject.tag = "Obstacle";
+    GameObject newObstacle = Instantiate(obstacles[index]);
+    newObstacle.gameObject.tag = "Obstacle";
     float newtime = Random.Range(3, 5.5f);
     StartCoroutine(SpawnMidObjects(newtime));
   }
