@@ -214,12 +214,12 @@ public class MainMenu : MonoBehaviour
             AudioManager.AM.WolfHowl.PlayDelayed(0.1f);
             if (DataAccess.DA != null)
             {
-                if ((DataAccess.DA.Data != null))
+                if (DataAccess.DA.Data != null)
                 {
                     // Review prompts fire once per band: 5–29 games, 31–59 games and over 60
                     // games. Each has its own flag, so a player sees at most three prompts.
                     // Exactly 30 or 60 games matches no band.
-                    var gamesplayed = DataAccess.DA.Data.Data.GamesPlayed; ;
+                    var gamesplayed = DataAccess.DA.Data.Data.GamesPlayed;
                     if (gamesplayed >= 5 && gamesplayed < 30)
                     {
                         if (!DataAccess.DA.Data.PromptedForReview1)
@@ -285,9 +285,6 @@ public class MainMenu : MonoBehaviour
     public void ProcessStoreItems()
     {
         StoreLoaded = true;
-        int count = DataAccess.DA.Data.playerStoreItems.Items.Count;
-        int storeCount = StoreItems.Count;
-        int count2 = 1;
         if (DataAccess.DA.Data.playerStoreItems.Items.Count > 0)
         {
             foreach (DataAccess.PlayerStoreItem item in DataAccess.DA.Data.playerStoreItems.Items)
@@ -314,7 +311,6 @@ public class MainMenu : MonoBehaviour
                     Debug.Log(string.Format("Error: {0}\nStack:{1}", ex.Message, ex.StackTrace));
 
                 }
-                count2++;
             }
         }
         ApplyFilter();
