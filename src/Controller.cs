@@ -43,7 +43,7 @@ public class Controller : MonoBehaviour
     }
 
     private Vector3 touchPosition;
-    public SwipeDirection Directiona { get; set; }
+    public SwipeDirection CurrentSwipe { get; set; }
     private Camera MainCam;
     private Touch currentTouch;
     private Ray ray;
@@ -347,14 +347,12 @@ public class Controller : MonoBehaviour
 
     public void CastSpell()
     {
-        float time = 1f;
-
         if (!this.SpellReady)
         {
             return;
         }
 
-        StartCoroutine(CoolDown(time));
+        StartCoroutine(CoolDown(1f));
 
     }
 
