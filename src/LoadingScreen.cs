@@ -40,13 +40,13 @@ public class LoadingScreen : MonoBehaviour
 
     public void CycleThroughAudioClips()
     {
-        var clips = AudioManager.AM.GetComponentsInChildren<AudioSource>();
-        Debug.Log("sources found: " + clips.Length);
-        for (var i = 0; i < clips.Length; i++)
+        var sources = AudioManager.AM.GetComponentsInChildren<AudioSource>();
+        Debug.Log("sources found: " + sources.Length);
+        for (var i = 0; i < sources.Length; i++)
         {
-            Debug.Log(string.Format("{0} audio clip loaded", clips[i].name));
+            Debug.Log(string.Format("{0} audio clip loaded", sources[i].name));
             // Loads clip data up front so the first play in the game does not wait on loading.
-            clips[i].clip.LoadAudioData();
+            sources[i].clip.LoadAudioData();
         }
 
         Debug.Log("clips done loading?");
